@@ -19,8 +19,8 @@ namespace UnityEngine
         static readonly HashSet<(Rigidbody, BoxCollider)> touching = new HashSet<(Rigidbody, BoxCollider)>();
 
         // Game time in seconds and the number of frames run.
-        public static double time { get; private set; }
-        public static int frame { get; private set; }
+        internal static double time { get; private set; }
+        internal static int frame { get; private set; }
 
         class Routine
         {
