@@ -29,10 +29,6 @@ public class Scene
     public Text forceCashText;
     public Text offlineLevelText;
     public Text offlineCashText;
-    public ArrowController arrowController;
-    public ArrowManager arrowManager;
-    public UIManager uiManager;
-    public UpgradeManager upgradeManager;
     public MyAdManager adManager;
 
     // Each button with the panel it sits on (none: always on screen) and the handler it calls.
@@ -79,17 +75,16 @@ public class Scene
         scene.offlineCashText = Text("0");
 
         GameObject managers = new GameObject("Managers");
-        ArrowController arrowController = scene.arrowController = managers.AddComponent<ArrowController>();
+        ArrowController arrowController = managers.AddComponent<ArrowController>();
         arrowController.currentArrow = scene.arrow;
         arrowController.fxImage = scene.fx;
         SetField(arrowController, "ropeLine", scene.ropeLine);
         SetField(arrowController, "arrowLinePosition", scene.ropeEnd);
         SetField(arrowController, "powerSlider", scene.powerSlider);
 
-        scene.arrowManager = managers.AddComponent<ArrowManager>();
-        scene.arrowManager.currentArrow = scene.arrow;
+        managers.AddComponent<ArrowManager>().currentArrow = scene.arrow;
 
-        UIManager ui = scene.uiManager = managers.AddComponent<UIManager>();
+        UIManager ui = managers.AddComponent<UIManager>();
         ui.startPanel = scene.startPanel;
         ui.finishPanel = scene.finishPanel;
         ui.distanceText = scene.distanceText;
@@ -98,7 +93,7 @@ public class Scene
         ui.hitBonusText = scene.hitBonusText;
         scene.AddButton("restart", scene.finishPanel, ui.ReStart);
 
-        UpgradeManager upgrades = scene.upgradeManager = managers.AddComponent<UpgradeManager>();
+        UpgradeManager upgrades = managers.AddComponent<UpgradeManager>();
         upgrades.offlinePanel = scene.offlinePanel;
         upgrades.offlineGiftText = scene.offlineGiftText;
         upgrades.forceLevelText = scene.forceLevelText;
@@ -175,9 +170,7 @@ public class Scene
                 Engine.Frame();
                 return true;
             case "click":
-                var (button, panel, handler) = buttons[words[1]];
-                // A click reaches the handler only on an open panel and an interactable button.
-                if (button.interactable && (panel == null || panel.activeSelf)) handler();
+                if (Clickable(words[1])) buttons[words[1]].handler();
                 Engine.Frame();
                 return true;
             case "pause":
@@ -193,6 +186,13 @@ public class Scene
         throw new FormatException("unknown command");
     }
 
+    // A click reaches the handler only on an open panel and an interactable button.
+    bool Clickable(string name)
+    {
+        var (button, panel, _) = buttons[name];
+        return button.interactable && (panel == null || panel.activeSelf);
+    }
+
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
     /// <summary>
@@ -204,7 +204,7 @@ public class Scene
         string panels = string.Join(" ", new[] { startPanel, finishPanel, offlinePanel }.Where(p => p.activeSelf).Select(p => p.name));
         string gold = finishPanel.activeSelf ? $"  gold {goldText.text}" + (hitBonusText.enabled ? " " + hitBonusText.text : "") : "";
         string gift = offlinePanel.activeSelf ? "  gift " + offlineGiftText.text : "";
-        string interactable = string.Join(" ", buttons.Where(b => b.Value.button.interactable && (b.Value.panel == null || b.Value.panel.activeSelf)).Select(b => b.Key));
+        string interactable = string.Join(" ", buttons.Keys.Where(Clickable));
         return $"[{panels}]  distance {distanceText.text}{gold}  cash {cashText.text}{gift}"
             + $"  force level {forceLevelText.text} price {forceCashText.text}  offline level {offlineLevelText.text} price {offlineCashText.text}\n"
             + $"  interactable: {interactable}  power {powerSlider.value:F2}  arrow {arrow.transform.position} yaw {arrow.transform.eulerAngles.y:F1}";
