@@ -127,7 +127,7 @@ public class ArrowManager : MonoBehaviour
 
         while (isMoving && downTime > 0)
         {
-            float angle = upAngle * Time.deltaTime * 0.5f;
+            float angle = downAngle * Time.deltaTime * 0.5f;
             currentArrow.transform.eulerAngles += new Vector3(angle, 0, 0);
             downTime -= Time.deltaTime;
             yield return new WaitForEndOfFrame();

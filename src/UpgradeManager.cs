@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 
 /// <summary>
@@ -29,10 +30,10 @@ public class UpgradeManager : MonoBehaviour
 
     int lastOfflineBonus;
     /// <summary>
-    /// Stored with DateTime.ToString and read back with DateTime.Parse, both using the current
-    /// culture.
+    /// Stored with DateTime.ToString and read back with DateTime.Parse, both in the invariant
+    /// culture, so a change of device language between runs still reads it.
     /// </summary>
-    public DateTime LastExitTime { get => DateTime.Parse(PlayerPrefs.GetString("LastExitTime")); set => PlayerPrefs.SetString("LastExitTime", value.ToString()); }
+    public DateTime LastExitTime { get => DateTime.Parse(PlayerPrefs.GetString("LastExitTime"), CultureInfo.InvariantCulture); set => PlayerPrefs.SetString("LastExitTime", value.ToString(CultureInfo.InvariantCulture)); }
 
     int CurrentOfflineLevel { get => PlayerPrefs.GetInt("currentOfflineLevel"); set => PlayerPrefs.SetInt("currentOfflineLevel", value); }
 
@@ -158,11 +159,11 @@ public class UpgradeManager : MonoBehaviour
         int minGift = (int)((offlineTime * oneOfflineMinGift) * (offlineGiftPercent / 100));
         if (minGift > 0)
         {
-            lastOfflineBonus = minGift;
+            lastOfflineBonus += minGift;
             // Play is blocked while the offline panel is open; OfflineButton enables it again.
             ArrowController.isGamePlaying = false;
             offlinePanel.SetActive(true);
-            offlineGiftText.text = minGift.ToString();
+            offlineGiftText.text = lastOfflineBonus.ToString();
         }
         else
         {

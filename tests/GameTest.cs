@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,7 @@ public abstract class GameTest
         ArrowManager.MoveDistanceChangedEvent = null;
         UIManager.RestartGameEvent = null;
         Console.SetOut(output);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     }
 
     protected void Launch() => scene = Scene.Build();
@@ -38,7 +40,7 @@ public abstract class GameTest
     {
         PlayerPrefs.SetInt("first", 1);
         PlayerPrefs.SetFloat("Force", 0.5f);
-        PlayerPrefs.SetString("LastExitTime", DateTime.Now.AddMinutes(-minutes).ToString());
+        PlayerPrefs.SetString("LastExitTime", DateTime.Now.AddMinutes(-minutes).ToString(CultureInfo.InvariantCulture));
     }
 
     // A pull straight down from the middle of the screen, then let go.

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -156,11 +157,24 @@ public class JobTests : GameTest
         Assert.False(scene.offlinePanel.activeSelf);
 
         Do("pause");
-        Assert.InRange(DateTime.Parse(PlayerPrefs.GetString("LastExitTime")), DateTime.Now.AddMinutes(-1), DateTime.Now);
+        Assert.InRange(DateTime.Parse(PlayerPrefs.GetString("LastExitTime"), CultureInfo.InvariantCulture), DateTime.Now.AddMinutes(-1), DateTime.Now);
         LeftMinutesAgo(10);
         Do("resume");
         Assert.True(scene.offlinePanel.activeSelf);
         Assert.Equal("11", scene.offlineGiftText.text);
+
+        // The language changes while the game is away: the saved exit time still reads, a moment ago.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Do("pause");
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        Do("resume");
+        Assert.Equal("11", scene.offlineGiftText.text);
+
+        // A gift left uncollected over a pause is kept, and the next one is added to it.
+        Do("pause");
+        LeftMinutesAgo(10);
+        Do("resume", "click collect");
+        Assert.Equal("730", scene.cashText.text);
     }
 
     [Fact]
