@@ -157,7 +157,7 @@ public class JobTests : GameTest
         Assert.False(scene.offlinePanel.activeSelf);
 
         Do("pause");
-        Assert.InRange(DateTime.Parse(PlayerPrefs.GetString("LastExitTime"), CultureInfo.InvariantCulture), DateTime.Now.AddMinutes(-1), DateTime.Now);
+        Assert.InRange(UpgradeManager.instance.LastExitTime, DateTime.Now.AddMinutes(-1), DateTime.Now);
         LeftMinutesAgo(10);
         Do("resume");
         Assert.True(scene.offlinePanel.activeSelf);
