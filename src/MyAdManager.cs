@@ -39,7 +39,7 @@ public class MyAdManager : MonoBehaviour
         timeCheckStart(startGameDelayTime);
 
         // Only a completed rewarded video pays out; every other state is ignored.
-        HZIncentivizedAd.AdDisplayListener listeners = delegate (string adState, string adTag)
+        HZIncentivizedAd.AdDisplayListener incentivizedListener = delegate (string adState, string adTag)
         {
             if (adState.Equals("incentivized_result_complete"))
             {
@@ -47,20 +47,20 @@ public class MyAdManager : MonoBehaviour
             }
         };
 
-        HZInterstitialAd.AdDisplayListener listener = delegate (string adState, string adTag)
+        HZInterstitialAd.AdDisplayListener interstitialListener = delegate (string adState, string adTag)
         {
         };
 
-        HZInterstitialAd.SetDisplayListener(listener);
+        HZInterstitialAd.SetDisplayListener(interstitialListener);
 
-        HZIncentivizedAd.SetDisplayListener(listeners);
+        HZIncentivizedAd.SetDisplayListener(incentivizedListener);
         fetchIncentivizedAd();
 
         HZBannerAd.ShowWithOptions(new HZBannerShowOptions { Position = HZBannerShowOptions.POSITION_BOTTOM });
         ArrowManager.SessionFinishEvent += OnSessionFinished;
     }
 
-    private void OnSessionFinished(int arg1, int arg2)
+    private void OnSessionFinished(int score, int hitBonus)
     {
         showAd();
     }

@@ -33,7 +33,7 @@ public class UIManager : MonoBehaviour
         ArrowController.ArrowFiredEvent += OnArrowFired;
     }
 
-    private int i;
+    private int screenshotCount;
 
     // Update is called once per frame
     void Update()
@@ -41,12 +41,12 @@ public class UIManager : MonoBehaviour
         if(Input.GetKeyDown(KeyCode.T))
         {
             print(Application.persistentDataPath);
-            ScreenCapture.CaptureScreenshot(i + "Screenshot.png");
-            i++;
+            ScreenCapture.CaptureScreenshot(screenshotCount + "Screenshot.png");
+            screenshotCount++;
         }
     }
 
-    private void OnArrowFired(float obj)
+    private void OnArrowFired(float hitPower)
     {
         startPanel.SetActive(false);
     }
