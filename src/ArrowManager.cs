@@ -35,7 +35,7 @@ public class ArrowManager : MonoBehaviour
 
     public GameObject currentArrow;
     Vector3 arrowStartPosition;
-    Vector3 cameraDp;
+    Vector3 cameraOffset;
     Vector3 cameraStartPos;
 
     // Use this for initialization
@@ -47,7 +47,7 @@ public class ArrowManager : MonoBehaviour
 
         // Offset taken once at start so the camera keeps the same position relative to the arrow
         // while following it.
-        cameraDp = Camera.main.transform.position - currentArrow.transform.position;
+        cameraOffset = Camera.main.transform.position - currentArrow.transform.position;
 
         ArrowCollision.ArrowHitEvent += OnArrowHit;
         ArrowController.ArrowFiredEvent += OnArrowFired;
@@ -89,7 +89,7 @@ public class ArrowManager : MonoBehaviour
             currentArrow.transform.position += (moveDirection) * Time.deltaTime;
             currentArrow.transform.eulerAngles += (new Vector3(0, 0, 250)) * Time.deltaTime;
 
-            Camera.main.transform.position = currentArrow.transform.position + cameraDp;
+            Camera.main.transform.position = currentArrow.transform.position + cameraOffset;
 
             // Only the world z component counts as distance; shown and scored values are a tenth
             // of it, truncated.
@@ -140,10 +140,9 @@ public class ArrowManager : MonoBehaviour
     /// </summary>
     private float GetDownTime()
     {
-        float i = ySpeed * ySpeed + 2 * g * currentArrow.transform.position.y;
-        float x = (float)Math.Sqrt(i);
-        float y = (x - ySpeed) / g;
-        return y;
+        float discriminant = ySpeed * ySpeed + 2 * g * currentArrow.transform.position.y;
+        float root = (float)Math.Sqrt(discriminant);
+        return (root - ySpeed) / g;
     }
 
     /// <summary>
@@ -164,7 +163,7 @@ public class ArrowManager : MonoBehaviour
         this.hitBonus = hitBonus;
         isMoving = false;
         currentArrow.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
-        Camera.main.transform.position = currentArrow.transform.position + cameraDp;
+        Camera.main.transform.position = currentArrow.transform.position + cameraOffset;
     }
 
     /// <summary>
@@ -174,6 +173,6 @@ public class ArrowManager : MonoBehaviour
     {
         currentArrow.transform.position = arrowStartPosition;
         currentArrow.transform.eulerAngles = Vector3.zero;
-        Camera.main.transform.position = currentArrow.transform.position + cameraDp;
+        Camera.main.transform.position = currentArrow.transform.position + cameraOffset;
     }
 }

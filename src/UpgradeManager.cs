@@ -240,10 +240,10 @@ public class UpgradeManager : MonoBehaviour
     {
         public int amount;
         public float force;
-        public UpgradeItem(int cash, float frc)
+        public UpgradeItem(int amount, float force)
         {
-            this.amount = cash;
-            this.force = frc;
+            this.amount = amount;
+            this.force = force;
         }
     }
 }
