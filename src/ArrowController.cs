@@ -51,7 +51,7 @@ public class ArrowController : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0)) OnClickDown();
 
-        if (Input.GetMouseButtonUp(0)) OnClickup();
+        if (Input.GetMouseButtonUp(0)) OnClickUp();
 
         if (controlType == ControlEnum.aiming) Aim();
 
@@ -81,7 +81,7 @@ public class ArrowController : MonoBehaviour
         }
     }
 
-    private void OnClickup()
+    private void OnClickUp()
     {
         if (controlType != ControlEnum.aiming) return;
 

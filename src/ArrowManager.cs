@@ -51,7 +51,7 @@ public class ArrowManager : MonoBehaviour
 
         ArrowCollision.ArrowHitEvent += OnArrowHit;
         ArrowController.ArrowFiredEvent += OnArrowFired;
-        UIManager.RestartGameEvent += OnReStart;
+        UIManager.RestartGameEvent += OnRestartGame;
     }
 
     // Update is called once per frame
@@ -169,7 +169,7 @@ public class ArrowManager : MonoBehaviour
     /// <summary>
     /// Resets position and rotation only; hitBonus keeps its last value until the next hit.
     /// </summary>
-    void OnReStart()
+    void OnRestartGame()
     {
         currentArrow.transform.position = arrowStartPosition;
         currentArrow.transform.eulerAngles = Vector3.zero;

@@ -28,7 +28,7 @@ public class UIManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        ArrowManager.SessionFinishEvent += OnSessionfinish;
+        ArrowManager.SessionFinishEvent += OnSessionFinished;
         ArrowManager.MoveDistanceChangedEvent += OnDistanceChanged;
         ArrowController.ArrowFiredEvent += OnArrowFired;
     }
@@ -56,7 +56,7 @@ public class UIManager : MonoBehaviour
         distanceText.text = currentDistance.ToString();
     }
 
-    void OnSessionfinish(int score, int hitBonus)
+    void OnSessionFinished(int score, int hitBonus)
     {
         // The multiplier label is shown only for bonuses above 1.
         hitBonusText.enabled = hitBonus > 1;

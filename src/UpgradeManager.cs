@@ -57,7 +57,7 @@ public class UpgradeManager : MonoBehaviour
         // before GetOfflineCoin parses it.
         CreateForceUpgrades();
         CheckFirst();
-        CreateUpgrades();
+        CreateOfflineUpgrades();
         GetOfflineCoin();
         OnRestartGame();
         cashText.text = Cash.ToString();
@@ -199,7 +199,7 @@ public class UpgradeManager : MonoBehaviour
         }
     }
 
-    private void CreateUpgrades()
+    private void CreateOfflineUpgrades()
     {
         offlineUpgrades.Clear();
         for (int i = 0; i < forceUpgrades.Count; i++)
