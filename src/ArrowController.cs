@@ -95,7 +95,7 @@ public class ArrowController : MonoBehaviour
         float distance = clampedDirectionY / touchDistanceLimit; //calculate range 0 to 1
         distance = Mathf.Abs(distance);
 
-        ArrowFiredEvent(Mathf.Abs(distance));
+        ArrowFiredEvent(distance);
 
         controlType = ControlEnum.flying;
     }
@@ -109,7 +109,7 @@ public class ArrowController : MonoBehaviour
         float clampedDirectionY = Mathf.Clamp(mouseCurrentPosition.y, touchDistanceLimit * -1, 0); //clamp the pull out distance
         // E.g. a 100 pixel pull gives -100/200*0.75 = -0.375 on z; pulls past 200 pixels stop at
         // -0.75.
-        float distance = clampedDirectionY / (touchDistanceLimit) * arrowBackLimit;
+        float distance = clampedDirectionY / touchDistanceLimit * arrowBackLimit;
 
         currentArrow.transform.position = arrowStartPosition + new Vector3(0, 0, distance); //move back the arrow for pulling back feature
 

@@ -70,7 +70,7 @@ public class ArrowManager : MonoBehaviour
         Vector3 upVector = currentArrow.transform.up;
         Vector3 yVector = ySpeed * upVector;
 
-        float moveSpeed = 0;
+        float moveSpeed;
         // Above force level 22, horizontal speed grows by 7 per level; e.g. level 25 with hitPower
         // 1 gives 175 + 3 * 7 = 196.
         if (UpgradeManager.instance.CurrentForceLevel > 22)
@@ -83,11 +83,11 @@ public class ArrowManager : MonoBehaviour
         {
             Vector3 xDirection = Vector3.Normalize(Quaternion.Euler(0, currentArrow.transform.eulerAngles.y, 0) * forward) * moveSpeed;
 
-            yVector += upVector * (-1) * g * Time.deltaTime;
+            yVector -= upVector * g * Time.deltaTime;
 
-            Vector3 moveDirection = xDirection + yVector * 1;
-            currentArrow.transform.position += (moveDirection) * Time.deltaTime;
-            currentArrow.transform.eulerAngles += (new Vector3(0, 0, 250)) * Time.deltaTime;
+            Vector3 moveDirection = xDirection + yVector;
+            currentArrow.transform.position += moveDirection * Time.deltaTime;
+            currentArrow.transform.eulerAngles += new Vector3(0, 0, 250) * Time.deltaTime;
 
             Camera.main.transform.position = currentArrow.transform.position + cameraOffset;
 
@@ -110,10 +110,7 @@ public class ArrowManager : MonoBehaviour
         // Rise and return to launch height take 2 * ySpeed / g, plus the drop from the current
         // height; e.g. ySpeed 2 and g 4 give 1 second plus GetDownTime.
         float moveTime = (ySpeed / g) * 2 + GetDownTime();
-        float upTime = moveTime * 0.13f;
-        float upAngle = (1 / upTime) * maxXAngle;
 
-        float xAngle = currentArrow.transform.eulerAngles.x;
         currentArrow.transform.eulerAngles = new Vector3(maxXAngle, currentArrow.transform.eulerAngles.y, currentArrow.transform.eulerAngles.z);
 
         // Pitch holds at maxXAngle for 53% of the estimate, then tilts down over the next 40% or
@@ -122,8 +119,6 @@ public class ArrowManager : MonoBehaviour
 
         float downTime = moveTime * 0.4f;
         float downAngle = (1 / downTime) * maxXAngle;
-
-        xAngle = currentArrow.transform.eulerAngles.x;
 
         while (isMoving && downTime > 0)
         {

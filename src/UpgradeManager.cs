@@ -148,9 +148,9 @@ public class UpgradeManager : MonoBehaviour
         // = 118.
         float offlineGiftPercent = 100;
         for (int i = 0; i <= CurrentOfflineLevel; i++)
-            offlineGiftPercent += (offlineUpgrades[i].force);
+            offlineGiftPercent += offlineUpgrades[i].force;
 
-        var offlineTime = (float)((DateTime.Now - LastExitTime).TotalMinutes);
+        var offlineTime = (float)(DateTime.Now - LastExitTime).TotalMinutes;
         // Offline time is capped at 2880 minutes (48 hours), and a negative gap counts as 0.
         float offlineLimitTime = 2880;
         offlineTime = Mathf.Clamp(offlineTime, 0, offlineLimitTime);
@@ -206,7 +206,7 @@ public class UpgradeManager : MonoBehaviour
         {
             // Offline levels reuse the force prices; the force field holds a percent bonus of (i +
             // 1) * 3.
-            UpgradeItem offlineUpgrade = new UpgradeItem(forceUpgrades[i].amount, ((i + 1) * 3));
+            UpgradeItem offlineUpgrade = new UpgradeItem(forceUpgrades[i].amount, (i + 1) * 3);
             offlineUpgrades.Add(offlineUpgrade);
         }
     }
