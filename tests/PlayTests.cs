@@ -5,9 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of ../shared/jobs.md, played through the example's scene and commands.
+/// One test for each thing the game does, played through the example's scene and commands.
 /// </summary>
-public class JobTests : GameTest
+public class PlayTests : GameTest
 {
     [Fact]
     public void Launch_FirstStartSetsUpPlay()
